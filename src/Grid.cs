@@ -118,8 +118,8 @@ namespace BlackboardTetris
 
         /// <summary>
         /// Rows are scanned from the top down. Shifting rows 0 to j-1 down by one does not disturb
-        /// the rows still to be scanned below j, so several full rows are all caught. Row 0 keeps
-        /// its old contents after a shift.
+        /// the rows still to be scanned below j, so several full rows are all caught. Row 0 empties
+        /// after a shift.
         /// </summary>
         public int RemoverLinhas()
         {
@@ -142,6 +142,8 @@ namespace BlackboardTetris
                             blocos[dx, dy] = blocos[dx, dy - 1];
                         }
                     }
+                    for (int dx = 0; dx < width; dx++)
+                        blocos[dx, 0] = Color.Black;
                     
                 }
             }
