@@ -36,6 +36,7 @@ namespace BlackboardTetris
         int score = 0;
         int totalLinhas = 0;
         bool needShape = false;
+        bool gameOver = false;
 
         public Game1()
         {
@@ -110,7 +111,7 @@ namespace BlackboardTetris
             bool forceUpdate = false;
 
             //Bloco que atualiza a descida das peças
-            if ((this.elapsedGameMs / timeInterval) != (oldElapsed / timeInterval))
+            if (!gameOver && (this.elapsedGameMs / timeInterval) != (oldElapsed / timeInterval))
             {
                 // Deletar as posições atuais para poder mover a peça sem gerar efeito multigrid
                 this.grid.LimparArea(this.pecaAtual);
@@ -126,11 +127,11 @@ namespace BlackboardTetris
                 if (Keyboard.GetState().IsKeyDown(Keys.Escape))
                     this.Exit();
 
-                if (Keyboard.GetState().IsKeyDown(Keys.Up))
+                if (!gameOver && Keyboard.GetState().IsKeyDown(Keys.Up))
                    this.grid.Rotacionar(pecaAtual);
-                if (Keyboard.GetState().IsKeyDown(Keys.Left))
+                if (!gameOver && Keyboard.GetState().IsKeyDown(Keys.Left))
                    this.grid.Mover(-1,0,pecaAtual);
-                if (Keyboard.GetState().IsKeyDown(Keys.Right))
+                if (!gameOver && Keyboard.GetState().IsKeyDown(Keys.Right))
                    this.grid.Mover(1, 0, pecaAtual);
                 if (Keyboard.GetState().IsKeyDown(Keys.Down))
                     forceUpdate = true;
@@ -138,7 +139,7 @@ namespace BlackboardTetris
                     forceUpdate = true;
             }
 
-            if (forceUpdate)
+            if (forceUpdate && !gameOver)
             {
                 // Acabou a queda da peça, a adiciona no grid
                 if (needShape)
@@ -176,10 +177,13 @@ namespace BlackboardTetris
                     this.pecaAtual = this.pecaFutura;
                     this.pecaFutura = new Peca(random.Next(7));
 
-                    // A spawn overlap ends play by changing the title only. The piece is not
-                    // placed and the timers keep running.
+                    // A spawn overlap ends play: the piece is not placed, and from then on no fall
+                    // tick or key but Escape touches the well.
                     if (this.grid.Colisao(0, 0, this.pecaAtual))
+                    {
                         this.Window.Title = "GAMEOVER!";
+                        gameOver = true;
+                    }
                     else
                         this.grid.addPeca(pecaAtual);
                 }

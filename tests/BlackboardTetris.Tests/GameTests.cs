@@ -176,6 +176,10 @@ namespace BlackboardTetris.Tests
             Update(game, 1000);
 
             Assert.Equal("GAMEOVER!", game.Window.Title);
+            // Play stops: a later fall tick leaves the well as it is.
+            Color[,] ended = (Color[,])cells.Clone();
+            Update(game, 1000);
+            Assert.Equal(ended, cells);
         }
     }
 }
