@@ -171,7 +171,7 @@ namespace BlackboardTetris
 
                     // The level is derived from total lines rather than incremented: 0 to 9 lines
                     // gives level 1, and 10 to 19 gives level 2.
-                    this.level = (int)(totalLinhas / 10) + 1;
+                    this.level = totalLinhas / 10 + 1;
                     
                     // Trocar de peça, criar uma nova futura
                     this.pecaAtual = this.pecaFutura;
@@ -214,8 +214,8 @@ namespace BlackboardTetris
             spriteBatch.Draw(nextBackground, nextPosition, Color.White);
 
             //Define o local onde será desenhada a peça futura
-            int nextX = ((int)nextPosition.X + (int)(nextBackground.Width/ 2)) - (texturaBloco.Width * 2);
-            int nextY = ((int)nextPosition.Y + (int)(nextBackground.Height/2)) - (texturaBloco.Width*2);
+            int nextX = ((int)nextPosition.X + nextBackground.Width/ 2) - (texturaBloco.Width * 2);
+            int nextY = ((int)nextPosition.Y + nextBackground.Height/2) - (texturaBloco.Width*2);
 
             //Desenha peça futura
             for (int x = 0; x < 4; x++)
