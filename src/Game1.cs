@@ -101,8 +101,7 @@ namespace BlackboardTetris
             // before and after adding this frame's time allows at most one step per interval,
             // whatever the frame length.
             int oldElapsed = this.elapsedGameMs;
-            int elapsed = (int)gameTime.ElapsedGameTime.TotalMilliseconds;
-            this.elapsedGameMs += elapsed;
+            this.elapsedGameMs += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
             // Fall interval in ms: level 1 gives 1000/2 = 500, level 4 gives 200. It stays above
             // zero for every level, so the division below cannot fail.
             int timeInterval = 1000 / (this.level + 1);//Quando level aumenta, Time diminui
